@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class MenuQuit : MonoBehaviour {
+
+	public void OnQuitClicked () {
+        Application.Quit();
+	}
+}

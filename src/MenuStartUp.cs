@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class MenuStartUp : MonoBehaviour {
+
+	void Start () {
+        Time.timeScale = 1;
+	}
+}

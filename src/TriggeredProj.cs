@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class TriggeredProj : MonoBehaviour
+{
+    void Start()
+    {
+    }
+
+    
+    void Update()
+    {
+    }
+}
