@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using UnityEngine.LowLevel;
 
 public class Aim : MonoBehaviour
 {
@@ -199,6 +198,7 @@ public class Aim : MonoBehaviour
                 m_WeaponOverHeatBar.fillAmount = 0;
                 m_WeaponOverHeatBackground.SetActive(false);
                 m_CurrentAmmo = m_MaxAmmo;
+                UpdateAmmoIcons(false);
                 m_Heat = 0f;
                 m_ExhaustedPopup.SetActive(false);
                 
@@ -326,6 +326,12 @@ public class Aim : MonoBehaviour
                         if (m_Frenzied)
                         {
                             m_WeaponScript.Fire(dir, gameObject, true);
+                        }
+                        else
+                        {
+                            doubleShot = true;
+                            doubleAimDir = dir;
+                            doubleShotTimer = Time.time;
                         }
                     }
                     else
@@ -560,6 +566,7 @@ public class Aim : MonoBehaviour
         if (!m_WeaponOverHeating)
         {
             m_CurrentAmmo = Mathf.Clamp(m_CurrentAmmo + extraAmmo, 0, m_MaxAmmo);
+            UpdateAmmoIcons(false);
         }
 
     }
@@ -598,6 +605,11 @@ public class Aim : MonoBehaviour
     }
     void UpdateAmmoIcons(bool down)
     {
+        if (down)
+        {
+            DecrementAmmo();
+        }
+        m_AmmoText.text = m_CurrentAmmo.ToString();
     }
     public float HeatSpeedReduction()
     {

@@ -111,6 +111,7 @@ public class CameraFollow : MonoBehaviour
     void Start()
     {
         shakeSpeedRegular = shakeSpeed;
+        m_LoadScreenAnim = m_LoadingScreen.GetComponent<Animator>();
 
         // An unset or unmatched preference falls through to the weakest scale, 0.2.
         if (PlayerPrefs.GetString("ShakeIntensity") == "Oatmeal!?") {
@@ -157,11 +158,12 @@ public class CameraFollow : MonoBehaviour
             transform.position = Vector3.Lerp(transform.position, new Vector3(transform.position.x, m_ActualTarget.y + verticleBound, transform.position.z), cameraSpeed);
         }
 
-        // Clamping runs after following, so the level limits always win. The z value is forced to
+        // Clamping runs after following, so the level limits always win; on an axis whose
+        // overwrite flag is set, the overwrite limits stand in for them. The z value is forced to
         // -10.
-        transform.position = new Vector3(Mathf.Clamp(transform.position.x, minX, maxX), transform.position.y, -10);
+        transform.position = new Vector3(overwriteConstrainX ? Mathf.Clamp(transform.position.x, overwriteMinX, overwriteMaxX) : Mathf.Clamp(transform.position.x, minX, maxX), transform.position.y, -10);
 
-        transform.position = new Vector3(transform.position.x, Mathf.Clamp(transform.position.y, minY, maxY), -10);
+        transform.position = new Vector3(transform.position.x, overwriteConstrainY ? Mathf.Clamp(transform.position.y, overwriteMinY, overwriteMaxY) : Mathf.Clamp(transform.position.y, minY, maxY), -10);
 
         // Screenshake on top (cam is the child)
         cam.transform.position = new Vector3(transform.position.x + ((Mathf.PerlinNoise(Time.time * shakeSpeed, 0f) * 2f) - 1f) * shakeIntensity * 0.5f * preferenceScale, transform.position.y + ((Mathf.PerlinNoise(0f, Time.time * shakeSpeed) * 2f) - 1f) * shakeIntensity * 0.5f * preferenceScale, -10);

@@ -30,7 +30,7 @@ public class DeathCheck : MonoBehaviour
             {
                 m_Dead = true;
                 m_TimeDied = Time.time;
-                GetComponent<GravityOld>().Die();
+                GetComponent<Gravity>().Die();
                 GetComponent<AudioSource>().PlayOneShot(m_DeathSFX);
             }
         }

@@ -65,7 +65,10 @@ public class EndlessWave : MonoBehaviour, IWaveManager
         {
             level.SetActive(false);
         }
-        if(PlayerPrefs.GetString("Neon") == "Nope")
+        if(PlayerPrefs.GetString("Arena") == "Empty")
+        {
+        }
+        else if(PlayerPrefs.GetString("Neon") == "Nope")
         {
             m_PossibleLevels[Random.Range(0, m_PossibleLevels.Length)].SetActive(true);
         }

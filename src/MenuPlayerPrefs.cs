@@ -91,6 +91,7 @@ public class MenuPlayerPrefs : MonoBehaviour {
         }
 
         mCharacterModelSprite.sprite = mCharacterSpriteDict[mCharacterIntDict[PlayerPrefs.GetString("Character")]];
+        GlobalVars.instance.m_SelectedCharacter = (PlayerVariation.MainCharacters)System.Enum.Parse(typeof(PlayerVariation.MainCharacters), PlayerPrefs.GetString("Character"));
 
         //set default arena
         if (!PlayerPrefs.HasKey("Arena"))
@@ -194,6 +195,7 @@ public class MenuPlayerPrefs : MonoBehaviour {
         currentCharacter = mCharacterStringDict[currentCharIndex];
 
         PlayerPrefs.SetString("Character", currentCharacter);
+        GlobalVars.instance.m_SelectedCharacter = (PlayerVariation.MainCharacters)System.Enum.Parse(typeof(PlayerVariation.MainCharacters), currentCharacter);
         mCharacterModelSprite.sprite = mCharacterSpriteDict[currentCharIndex];
 
         PlayUpDownSFX(dif);

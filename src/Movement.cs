@@ -17,7 +17,7 @@ public class Movement : MonoBehaviour {
     [SerializeField]
     private Animator m_Anim;
 
-    private GravityOld grav;
+    private Gravity grav;
 
     public Animator Anim
     {
@@ -29,7 +29,7 @@ public class Movement : MonoBehaviour {
 
     void Start()
     {
-        grav = GetComponent<GravityOld>();
+        grav = GetComponent<Gravity>();
     }
     
 	void Update () {

@@ -9,14 +9,13 @@ public class PlayFabLogin : MonoBehaviour
     string m_CandidateID;
     public void Start()
     {
-        PlayerPrefs.DeleteAll();
         if(PlayerPrefs.HasKey("CustomID") == false) 
         {
             TryRandomID();
         }
         else
         {
-            var request = new LoginWithCustomIDRequest { CustomId = PlayerPrefs.GetString("PlayFabID") }; 
+            var request = new LoginWithCustomIDRequest { CustomId = PlayerPrefs.GetString("CustomID") }; 
             PlayFabClientAPI.LoginWithCustomID(request, OnLoginSuccess, OnLoginFailure);
         }
     }

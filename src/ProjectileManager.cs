@@ -20,7 +20,7 @@ public class ProjectileManager : MonoBehaviour
     #endregion
 
     List<Projectile> pooledProjectiles = new List<Projectile>();
-    GameObject mBaseProjectile;
+    [SerializeField] GameObject mBaseProjectile;
     [SerializeField] int mStartingProjectileNumber;
 
     private void Start()

@@ -1,0 +1,92 @@
+using System;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using PlayFab;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+using Object = UnityEngine.Object;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Each test is a new start of the game: the example's scenes, no preferences, a fixed seed.
+public abstract class GameTest : IDisposable
+{
+    protected GameTest()
+    {
+        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+        Engine.Reset();
+        PlayFabClientAPI.ForgetAllCredentials();
+        PlayFabClientAPI.Reachable = true;
+        UnityEngine.Random.InitState(7);
+        Scenes.Register();
+    }
+
+    public void Dispose()
+    {
+        Assert.Empty(Engine.Errors);
+    }
+
+    // Loads a scene and runs its first frame.
+    protected static void Load(string scene)
+    {
+        SceneManager.LoadScene(scene);
+        Engine.RunFrame();
+        Engine.RunFrame();
+    }
+
+    // The arena without its waves: only what the test places.
+    protected static void QuietArena()
+    {
+        SceneManager.LoadScene("HedgeMaze0");
+        Engine.RunFrame();
+        Named("Waves").GetComponent<WaveManager>().enabled = false;
+        Engine.RunFrame();
+    }
+
+    protected static GameObject Named(string name)
+    {
+        return Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).FirstOrDefault(g => g.name == name);
+    }
+
+    protected static int Count(string name)
+    {
+        return Object.FindObjectsOfType<Transform>().Count(t => t.name == name);
+    }
+
+    protected static string Shown(string name) { return Named(name).GetComponent<Text>().text; }
+
+    protected static void Click(string name, string method, string arg = null)
+    {
+        Program.Click(name, method, arg);
+        Engine.RunFrame();
+    }
+
+    protected static void Tap(string name)
+    {
+        Engine.Hold(name);
+        Engine.RunFrame();
+        Engine.Release(name);
+    }
+
+    protected static T Field<T>(object target, string name)
+    {
+        for (Type t = target.GetType(); t != null; t = t.BaseType)
+        {
+            FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            if (f != null) return (T)f.GetValue(target);
+        }
+        throw new ArgumentException(name);
+    }
+
+    // A live copy of one of the arena's enemies, by the wave manager's field for it.
+    protected static GameObject Spawn(string enemy, float x, float y)
+    {
+        GameObject prefab = Field<GameObject>(Named("Waves").GetComponent<WaveManager>(), enemy);
+        return Object.Instantiate(prefab, new Vector3(x, y, 0f), Quaternion.identity);
+    }
+
+    protected static Vector3 PlayerPosition { get { return PublicVars.instance.Player.position; } set { PublicVars.instance.Player.position = value; } }
+}
