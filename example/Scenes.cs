@@ -441,7 +441,7 @@ public static class Scenes
             Wall(neon, 0f, -4f, 6f, 1f);
             waveManager = Add<EndlessWave>(waves, "m_SpawnCredits", 3, "m_MaxCreditPerSpawn", 2, "m_SpawnCreditIncreaseInterval", 10f, "m_SpawnCreditScoreThreshold", 1000L,
                 "m_Spawners", new[] { Spawner("PursuerSpawner", new[] { enemies["basicPursue"], enemies["eyeBomb"] }, new GameObject[0], 1, 1),
-                    Spawner("ShooterSpawner", new[] { enemies["basicRanged"] }, new[] { enemies["eyeBomb"] }, 0, 2) }.Select(s => s.GetComponent<ThingSpawner>()).ToArray(),
+                    Spawner("ShooterSpawner", new[] { enemies["basicRanged"] }, new[] { enemies["eyeBomb"] }, 1, 2) }.Select(s => s.GetComponent<ThingSpawner>()).ToArray(),
                 "m_FillerSpawner", Spawner("FillerSpawner", new[] { enemies["basicPursue"] }, new GameObject[0], 0, 1).GetComponent<ThingSpawner>(),
                 "m_FirstSpawnDelay", 1f, "m_SpawnInterval", 8f, "m_SpawnIntervalVariance", 2f,
                 "m_BossSpawners", new[] { Spawner("BossSpawner", new[] { enemies["demonHeadA"] }, new GameObject[0], 0, 5) },

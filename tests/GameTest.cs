@@ -43,7 +43,20 @@ public abstract class GameTest : IDisposable
         SceneManager.LoadScene("HedgeMaze0");
         Engine.RunFrame();
         Named("Waves").GetComponent<WaveManager>().enabled = false;
-        Engine.RunFrame();
+        Engine.Run(0.3f);
+    }
+
+    // Bleeding never runs out.
+    protected static void Immortal()
+    {
+        Engine.Set(PublicVars.instance.PlayerHealth, "m_DangerTime", 1000f);
+    }
+
+    // Runs frames until the condition holds, for at most that many seconds.
+    protected static bool RunUntil(Func<bool> condition, float seconds)
+    {
+        for (float t = 0f; t < seconds && !condition(); t += Engine.FrameTime) Engine.RunFrame();
+        return condition();
     }
 
     protected static GameObject Named(string name)
