@@ -101,5 +101,16 @@ public abstract class GameTest : IDisposable
         return Object.Instantiate(prefab, new Vector3(x, y, 0f), Quaternion.identity);
     }
 
+    // An enemy that stays where it is and doesn't attack.
+    protected static GameObject Still(string enemy, float x, float y)
+    {
+        GameObject e = Spawn(enemy, x, y);
+        foreach (Type t in new[] { typeof(Pursue), typeof(RadiusAttack), typeof(IntervalShoot), typeof(SequencedBulletFirer) })
+        {
+            if (e.GetComponent(t) is Behaviour b) b.enabled = false;
+        }
+        return e;
+    }
+
     protected static Vector3 PlayerPosition { get { return PublicVars.instance.Player.position; } set { PublicVars.instance.Player.position = value; } }
 }
