@@ -38,10 +38,11 @@ public abstract class GameTest : IDisposable
     }
 
     // The arena without its waves: only what the test places.
-    protected static void QuietArena()
+    protected static void QuietArena(PlayerVariation.MainCharacters character = PlayerVariation.MainCharacters.Explodo)
     {
         SceneManager.LoadScene("HedgeMaze0");
         Engine.RunFrame();
+        GlobalVars.instance.m_SelectedCharacter = character;
         Named("Waves").GetComponent<WaveManager>().enabled = false;
         Engine.Run(0.3f);
     }
