@@ -403,7 +403,7 @@ public static class Scenes
         GameObject leaderboard = Hidden("LeaderboardPanel", canvas);
         Add<PlayFabManager>(Obj("PlayFab"), "m_StatisticName", "HighScore", "m_LeaderboardSize", 10, "m_LeaderboardPanel", leaderboard,
             "m_LeaderboardText", Label("Leaderboard", leaderboard));
-        GameObject retry = Obj("RetryButton", leaderboard);
+        GameObject retry = Obj("RetryButton", canvas);
         retry.AddComponent<MenuRestartLevel>();
         Add<MenuLoadScene>(retry, "m_LevelName", "HedgeMaze0");
 

@@ -119,7 +119,7 @@ public class Projectile : MonoBehaviour
     {
         transform.position = position;
 
-        m_Anim.runtimeAnimatorController = projDTO.AnimatorOverride as RuntimeAnimatorController;
+        m_VisualObject.GetComponent<Animator>().runtimeAnimatorController = projDTO.AnimatorOverride as RuntimeAnimatorController;
     }
 
     public void SetSourceObject(GameObject source)
@@ -284,6 +284,8 @@ public class Projectile : MonoBehaviour
             float angle = Mathf.Atan2(m_Player.position.y - transform.position.y, m_Player.position.x - transform.position.x) * 180 / Mathf.PI;
             transform.rotation = Quaternion.Euler(new Vector3(0, 0, angle));
         }
+        //a pooled projectile keeps the velocity of its last flight
+        GetComponent<Rigidbody2D>().velocity = Vector2.zero;
         GetComponent<Rigidbody2D>().AddForce(transform.right * m_Speed);
         SetVisualPosition();
     }

@@ -94,6 +94,23 @@ public class ArenaPartsTests : GameTest
         Assert.Equal(through ? 3f : 4f, Field<float>(second.GetComponent<EnemyHealth>(), "m_CurrentHealth"));
     }
 
+    [Theory]
+    [InlineData(PlayerVariation.MainCharacters.Explodo, 3f)]
+    [InlineData(PlayerVariation.MainCharacters.Brutine, 4f)]
+    public void OnlyExplodosBulletsExplodeOnTheEnemiesNextToTheOneHit(PlayerVariation.MainCharacters character, float besideHealth)
+    {
+        QuietArena(character);
+        Immortal();
+        GameObject hit = Still("m_TurretA", -3f, 0f);
+        GameObject beside = Still("m_TurretA", -3f, 1.2f);
+        Engine.SetMouse(0f, 540f);
+        Engine.RunFrame();
+        Tap("Fire1");
+        Engine.Run(0.5f);
+        Assert.Equal(3f, Field<float>(hit.GetComponent<EnemyHealth>(), "m_CurrentHealth"));
+        Assert.Equal(besideHealth, Field<float>(beside.GetComponent<EnemyHealth>(), "m_CurrentHealth"));
+    }
+
     [Fact]
     public void KillsAddPointsTimesTheMultiplierWithAPopupAndAHitResetsIt()
     {

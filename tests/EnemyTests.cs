@@ -124,6 +124,11 @@ public class EnemyTests : GameTest
         Assert.True(RunUntil(() => Count("AimedBullet(Clone)") == 0, 1f));
         Assert.True(PublicVars.instance.PlayerHealth.Bleeding);
         Assert.Equal(3, Field<List<Projectile>>(PublicVars.instance.ProjPool, "m_SelfAimedRegList").Count);
+
+        PlayerPosition = new Vector3(-5f, -5f, 0f);
+        Assert.True(RunUntil(() => Count("AimedBullet(Clone)") == 1, 5f));
+        Engine.RunFrame();
+        Assert.True(Object.FindObjectsOfType<Projectile>().Single().GetComponent<Rigidbody2D>().velocity.normalized == Vector2.down);
     }
 
     [Fact]

@@ -155,4 +155,22 @@ public class LevelFlowTests : GameTest
         Assert.True(RunUntil(() => Named("LeaderboardPanel") != null, 1.1f));
         Assert.Contains(". " + PlayerPrefs.GetString("PlayFabID") + " 210\n", Shown("Leaderboard"));
     }
+
+    [Fact]
+    public void RetryAfterDeathPutsTimeBackToNormalResetsTheMusicCutOffsAndReloadsTheLevel()
+    {
+        QuietArena();
+        PublicVars.instance.PlayerHealth.Die();
+        Engine.Run(2.1f);
+        Assert.Equal(0f, Time.timeScale);
+        PublicVars.instance.Music.SetLowCut(1f);
+        var mixer = Field<UnityEngine.Audio.AudioMixer>(PublicVars.instance.Music, "m_Music");
+        Named("RetryButton").GetComponent<MenuRestartLevel>().OnClick();
+        Named("RetryButton").GetComponent<MenuLoadScene>().LoadLevel();
+        mixer.GetFloat("LowCutFreq", out float lowCut);
+        Assert.Equal(10f, lowCut);
+        Assert.Equal(1f, Time.timeScale);
+        Engine.RunFrame();
+        Assert.False(PublicVars.instance.PlayerDead);
+    }
 }

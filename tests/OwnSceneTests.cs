@@ -210,9 +210,10 @@ public class OwnSceneTests : GameTest
         });
         Assert.Equal(2, Count("Pooled(Clone)"));
         var dto = Named("DTO").GetComponent<ProjectileDTO>();
-        Projectile[] handed = Enumerable.Range(0, 2).Select(i => ProjectileManager.instance.SpawnProjectile(dto, new Vector3(i, 1f, 0f))).ToArray();
-        Assert.Equal(2, handed.Distinct().Count());
+        Projectile[] handed = Enumerable.Range(0, 3).Select(i => ProjectileManager.instance.SpawnProjectile(dto, new Vector3(i, 1f, 0f))).ToArray();
+        Assert.Equal(3, handed.Distinct().Count());
+        Assert.Equal(3, Count("Pooled(Clone)"));
         Assert.True(handed[1].transform.position == new Vector3(1f, 1f, 0f));
-        Assert.Equal("Fireball", handed[0].GetComponentInChildren<Animator>().runtimeAnimatorController.name);
+        Assert.All(handed, p => Assert.Equal("Fireball", p.GetComponentInChildren<Animator>().runtimeAnimatorController.name));
     }
 }
