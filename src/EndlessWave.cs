@@ -67,6 +67,7 @@ public class EndlessWave : MonoBehaviour, IWaveManager
         }
         if(PlayerPrefs.GetString("Arena") == "Empty")
         {
+            //an empty arena has no layout
         }
         else if(PlayerPrefs.GetString("Neon") == "Nope")
         {

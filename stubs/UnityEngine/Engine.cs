@@ -327,7 +327,6 @@ namespace UnityEngine
     public class AsyncOperation
     {
         public float progress { get; internal set; }
-        public bool isDone { get { return progress >= 1f; } }
     }
 }
 

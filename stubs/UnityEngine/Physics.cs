@@ -46,7 +46,6 @@ namespace UnityEngine
     public struct RaycastHit2D
     {
         public Collider2D collider { get; internal set; }
-        public Vector2 point { get; internal set; }
         public float distance { get; internal set; }
         public Transform transform { get { return collider ? collider.transform : null; } }
 
@@ -111,7 +110,7 @@ namespace UnityEngine
             foreach (Collider2D c in Colliders(layerMask))
             {
                 float t = CastDistance(c, origin, radius, dir);
-                if (t >= 0f && t <= distance) hits.Add(new RaycastHit2D { collider = c, distance = t, point = origin + dir * t });
+                if (t >= 0f && t <= distance) hits.Add(new RaycastHit2D { collider = c, distance = t });
             }
             return hits.OrderBy(h => h.distance);
         }

@@ -36,8 +36,7 @@ namespace UnityEngine
     public class TrailRenderer : Renderer
     {
         public Color startColor = Color.white, endColor = Color.white;
-        public int clears;
-        public void Clear() { clears++; }
+        public void Clear() { }
     }
 
     public class RuntimeAnimatorController : Object { }
