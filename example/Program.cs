@@ -55,8 +55,7 @@ public static class Program
     // What a UI button or event does: calls that public method on a component of the named object.
     public static void Click(string objectName, string method, string arg)
     {
-        GameObject target = Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).FirstOrDefault(g => g.name == objectName)
-            ?? throw new ArgumentException("no active object " + objectName);
+        GameObject target = Named(objectName) ?? throw new ArgumentException("no active object " + objectName);
         foreach (MonoBehaviour b in Object.FindObjectsOfType<MonoBehaviour>().Where(b => b.gameObject == target))
         {
             MethodInfo m = b.GetType().GetMethod(method, BindingFlags.Public | BindingFlags.Instance);
@@ -73,8 +72,14 @@ public static class Program
         if (type == typeof(int)) return int.Parse(arg);
         if (type == typeof(float)) return float.Parse(arg);
         if (type == typeof(string)) return arg;
-        GameObject go = Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).First(g => g.name == arg);
+        GameObject go = Named(arg) ?? throw new ArgumentException("no active object " + arg);
         return type == typeof(GameObject) ? go : go.GetComponent(type);
+    }
+
+    // The first active object of that name.
+    public static GameObject Named(string name)
+    {
+        return Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).FirstOrDefault(g => g.name == name);
     }
 
     // The renderer's stand-in: the scene and time, every active Text and Image fill, the player,

@@ -77,38 +77,24 @@ public class ArenaPartsTests : GameTest
         Assert.False(powerUps.PowerUpActive[PowerUps.Types.PENNY]);
     }
 
+    // Penny's bullets go through the enemy they hit; Explodo's explode on the enemies beside it.
     [Theory]
-    [InlineData(PlayerVariation.MainCharacters.Penny, true)]
-    [InlineData(PlayerVariation.MainCharacters.Brutine, false)]
-    public void OnlyPennysBulletsGoThroughOneEnemy(PlayerVariation.MainCharacters character, bool through)
-    {
-        QuietArena(character);
-        Immortal();
-        GameObject first = Still("m_TurretA", -3f, 0f);
-        GameObject second = Still("m_TurretA", -6f, 0f);
-        Engine.SetMouse(0f, 540f);
-        Engine.RunFrame();
-        Tap("Fire1");
-        Engine.Run(0.5f);
-        Assert.Equal(3f, Field<float>(first.GetComponent<EnemyHealth>(), "m_CurrentHealth"));
-        Assert.Equal(through ? 3f : 4f, Field<float>(second.GetComponent<EnemyHealth>(), "m_CurrentHealth"));
-    }
-
-    [Theory]
-    [InlineData(PlayerVariation.MainCharacters.Explodo, 3f)]
-    [InlineData(PlayerVariation.MainCharacters.Brutine, 4f)]
-    public void OnlyExplodosBulletsExplodeOnTheEnemiesNextToTheOneHit(PlayerVariation.MainCharacters character, float besideHealth)
+    [InlineData(PlayerVariation.MainCharacters.Penny, -6f, 0f, 3f)]
+    [InlineData(PlayerVariation.MainCharacters.Brutine, -6f, 0f, 4f)]
+    [InlineData(PlayerVariation.MainCharacters.Explodo, -3f, 1.2f, 3f)]
+    [InlineData(PlayerVariation.MainCharacters.Brutine, -3f, 1.2f, 4f)]
+    public void ABulletReachesTheSecondEnemyOnlyWhenTheCharacterPenetratesOrExplodes(PlayerVariation.MainCharacters character, float x, float y, float secondHealth)
     {
         QuietArena(character);
         Immortal();
         GameObject hit = Still("m_TurretA", -3f, 0f);
-        GameObject beside = Still("m_TurretA", -3f, 1.2f);
+        GameObject second = Still("m_TurretA", x, y);
         Engine.SetMouse(0f, 540f);
         Engine.RunFrame();
         Tap("Fire1");
         Engine.Run(0.5f);
         Assert.Equal(3f, Field<float>(hit.GetComponent<EnemyHealth>(), "m_CurrentHealth"));
-        Assert.Equal(besideHealth, Field<float>(beside.GetComponent<EnemyHealth>(), "m_CurrentHealth"));
+        Assert.Equal(secondHealth, Field<float>(second.GetComponent<EnemyHealth>(), "m_CurrentHealth"));
     }
 
     [Fact]

@@ -60,10 +60,7 @@ public abstract class GameTest : IDisposable
         return condition();
     }
 
-    protected static GameObject Named(string name)
-    {
-        return Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).FirstOrDefault(g => g.name == name);
-    }
+    protected static GameObject Named(string name) { return Program.Named(name); }
 
     protected static int Count(string name)
     {

@@ -35,7 +35,7 @@ public class MenuTests : GameTest
         var mixer = Field<AudioMixer>(Named("Settings").GetComponent<MenuPlayerPrefs>(), "m_AudioMixer");
         Assert.True(mixer.GetFloat("MusicVolume", out float db));
         Assert.Equal(-8f, db, 3);
-        Assert.Equal(new[] { "Cycle1", "Cycle1", "Cycle1", "Cycle1", "Up", "Down", "Down" }.Select(n => n.TrimEnd('1')),
+        Assert.Equal(new[] { "Cycle", "Cycle", "Cycle", "Cycle", "Up", "Down", "Down" },
             Sounds("Settings").played.Select(c => c.name));
     }
 

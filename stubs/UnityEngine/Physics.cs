@@ -180,13 +180,14 @@ namespace UnityEngine
         // overlap, when one of them has a Rigidbody2D and one is a trigger.
         internal static void Step(float dt)
         {
-            foreach (Rigidbody2D rb in Engine.s_Components.OfType<Rigidbody2D>().Where(r => r.gameObject.IsLive && r.gameObject.activeInHierarchy).ToList())
+            List<Component> bodies = Engine.s_Components.Where(c => (c is Rigidbody2D || c is Rigidbody) && c.gameObject.IsLive && c.gameObject.activeInHierarchy).ToList();
+            foreach (Rigidbody2D rb in bodies.OfType<Rigidbody2D>())
             {
                 rb.velocity += rb.m_Force / rb.mass * dt;
                 rb.m_Force = Vector2.zero;
                 rb.transform.position += (Vector3)(rb.velocity * dt);
             }
-            foreach (Rigidbody rb in Engine.s_Components.OfType<Rigidbody>().ToList()) rb.Step(dt);
+            foreach (Rigidbody rb in bodies.OfType<Rigidbody>()) rb.Step(dt);
 
             List<Collider2D> colliders = Colliders(AllLayers).ToList();
             var now = new HashSet<(Collider2D, Collider2D)>();
