@@ -19,6 +19,7 @@ public static class Program
         Scenes.Register();
         UnityEngine.SceneManagement.SceneManager.LoadScene("Menu");
         Engine.RunFrame();
+        Engine.RunFrame();
         PrintScreen();
         string line;
         while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
@@ -83,7 +84,7 @@ public static class Program
     }
 
     // The renderer's stand-in: the scene and time, every active Text and Image fill, the player,
-    // the live enemies and what the application was asked.
+    // the live enemies, the post-game's sprites and what the application was asked.
     public static void PrintScreen()
     {
         var scene = UnityEngine.SceneManagement.SceneManager.GetActiveScene();
@@ -97,8 +98,8 @@ public static class Program
             Console.WriteLine($"  player at {PublicVars.instance.Player.position}" + (PublicVars.instance.PlayerDead ? " (dead)" : ""));
             var enemies = Object.FindObjectsOfType<EnemyHealth>();
             Console.WriteLine($"  enemies: {enemies.Length}" + string.Concat(enemies.Select(e => $"  {e.gameObject.name.Replace("(Clone)", "")} {e.transform.position}")));
-            int shown = Object.FindObjectsOfType<EnemiesKilledDisplayItem>().Length;
-            if (shown > 0) Console.WriteLine($"  killed enemies shown: {shown}");
+            var shown = Object.FindObjectsOfType<EnemiesKilledDisplayItem>();
+            if (shown.Length > 0) Console.WriteLine("  post-game: " + string.Join(", ", shown.Select(i => (i.transform.parent.GetComponent<EnemiesKilledDisplay>() ? "killer " : "killed ") + i.GetComponentInChildren<SpriteRenderer>().sprite.name)));
         }
         if (Application.quitRequested) Console.WriteLine("  application: quit");
         if (Application.openedURL != null) Console.WriteLine("  application: opened " + Application.openedURL);

@@ -14,11 +14,14 @@ public static class Scenes
 {
     public const string PostShader = "Hidden/PostFX";
     public const int Walls = 8, PlayerLayer = 9, Enemies = 10, PlayerBullets = 11, EnemyBullets = 12, BloodBags = 13;
+    // The one mixer asset that the menu and the arena's music share.
+    static AudioMixer s_Mixer;
 
     // The scenes in build order, the known shader and the layer collision matrix.
     public static void Register()
     {
         Shader.Add(PostShader);
+        s_Mixer = new AudioMixer();
         Physics2D.IgnoreLayerCollision(PlayerBullets, PlayerBullets);
         Physics2D.IgnoreLayerCollision(PlayerBullets, PlayerLayer);
         Physics2D.IgnoreLayerCollision(PlayerBullets, EnemyBullets);
@@ -31,11 +34,12 @@ public static class Scenes
 
     // ---- helpers ----
 
+    // A child stands at its parent's place, moved by x and y.
     public static GameObject Obj(string name, GameObject parent = null, float x = 0f, float y = 0f, int layer = 0)
     {
         var go = new GameObject(name) { layer = layer };
         if (parent) go.transform.parent = parent.transform;
-        go.transform.position = new Vector3(x, y, 0f);
+        go.transform.localPosition = new Vector3(x, y, 0f);
         return go;
     }
 
@@ -69,7 +73,7 @@ public static class Scenes
     // A visual child with a sprite and an animator.
     public static GameObject Visual(GameObject parent, string sprite)
     {
-        GameObject v = Obj("Visual", parent, parent.transform.position.x, parent.transform.position.y);
+        GameObject v = Obj("Visual", parent);
         Look(v, sprite);
         v.AddComponent<Animator>();
         return v;
@@ -121,8 +125,8 @@ public static class Scenes
         Camera camera = MainCamera(null);
         camera.gameObject.AddComponent<AudioSource>();
         Add<MenuCameraMove>(camera.gameObject, "m_MoveSmooth", Rising(), "m_Speed", 10f, "m_MoveSFX", Clip("Whoosh"));
-        Obj("MainView", null, 0f, 0f);
-        Obj("OptionsView", null, 20f, 0f);
+        Obj("MainView").transform.position = new Vector3(0f, 0f, -10f);
+        Obj("OptionsView").transform.position = new Vector3(20f, 0f, -10f);
 
         GameObject canvas = Obj("Canvas");
         GameObject main = Obj("MainPanel", canvas);
@@ -142,7 +146,7 @@ public static class Scenes
         settings.AddComponent<AudioSource>();
         Add<MenuPlayerPrefs>(settings, "mShakeIntensityText", Label("ShakeText", options), "mDecalAmountText", Label("DecalText", options),
             "mCharacterModelSprite", Add<SpriteRenderer>(Obj("CharacterModel", options)), "mCharacterSprites", Sprites("Character", 4),
-            "mArenaText", Label("ArenaText", options), "m_AudioMixer", new AudioMixer(), "m_MaxMusicVolume", 0f, "m_MaxSFXVolume", 0f,
+            "mArenaText", Label("ArenaText", options), "m_AudioMixer", s_Mixer, "m_MaxMusicVolume", 0f, "m_MaxSFXVolume", 0f,
             "m_MusicText", Label("MusicText", options), "m_SFXText", Label("SFXText", options), "mVolumeResponseCurve", AnimationCurve.Linear(0f, 0f, 1f, 1f),
             "mNeonText", Label("NeonText", options), "m_DownSFX", Clip("Down"), "m_UpSFX", Clip("Up"), "m_CycleSFX", Clip("Cycle"));
 
@@ -208,6 +212,7 @@ public static class Scenes
     static GameObject BloodDrop()
     {
         GameObject d = Engine.Prefab("BloodDrop");
+        Add<Animator>(d, "events", new[] { new AnimationEvent { time = 0.5f, functionName = "Land" } });
         GameObject splotch = Obj("Splotch", d);
         Look(splotch, "Drop");
         Add<AddForceOnSpawn>(d, "m_Speed", new Vector2(100f, 200f), "m_VisualPosition", splotch.transform, "m_Splotches", Sprites("Splotch", 3));
@@ -281,11 +286,17 @@ public static class Scenes
         Chase(boss, 1.5f, 3f, 6f);
         Firer(boss, BulletSeqPreloader.BulletSeqs.RedAndYellow, BulletSeqPreloader.BulletSeqs.MechHorseSpiral);
 
+        GameObject horse = Enemy("MechHorse", 6f, 0.6f);
+        Chase(horse, 2f, 0.5f, 1.2f);
+        Attack(horse, false);
+        Engine.Set(Firer(horse, BulletSeqPreloader.BulletSeqs.MechHorseSwitch, BulletSeqPreloader.BulletSeqs.MechHorseSpiral), "m_TriggeredBullets", true);
+
         GameObject marker = Engine.Prefab("Marker");
         Look(marker, "Marker");
         marker.AddComponent<TurnOffSprite>();
 
-        return new Dictionary<string, GameObject> { { "emptySpawn", marker }, { "basicPursue", pursuer }, { "basicRanged", shooter }, { "turretA", turret }, { "eyeBomb", eye }, { "demonHeadA", boss } };
+        return new Dictionary<string, GameObject> { { "emptySpawn", marker }, { "basicPursue", pursuer }, { "basicRanged", shooter }, { "turretA", turret }, { "eyeBomb", eye },
+            { "mechHorseA", horse }, { "demonHeadA", boss } };
     }
 
     static GameObject Spawner(string name, GameObject[] oneOf, GameObject[] allOf, int repeat, int credits)
@@ -307,10 +318,10 @@ public static class Scenes
         Globals();
         Add<PostProcessingRuntime>(Obj("PostProcessing"), "m_ShaderName", PostShader);
         GameObject walls = Obj("Walls");
-        Wall(walls, 0f, 8.5f, 26f, 1f);
-        Wall(walls, 0f, -8.5f, 26f, 1f);
-        Wall(walls, -12.5f, 0f, 1f, 18f);
-        Wall(walls, 12.5f, 0f, 1f, 18f);
+        Wall(walls, 0f, 11f, 36f, 6f);
+        Wall(walls, 0f, -11f, 36f, 6f);
+        Wall(walls, -15f, 0f, 6f, 28f);
+        Wall(walls, 15f, 0f, 6f, 28f);
         Wall(walls, 6f, 0f, 1f, 4f);
 
         GameObject canvas = Obj("Canvas");
@@ -347,7 +358,7 @@ public static class Scenes
             "m_SpriteObject", sprite);
         GameObject hurtbox = Obj("Hurtbox", player, 0f, 0f, PlayerLayer);
         Add<CircleCollider2D>(hurtbox, "radius", 0.3f);
-        GameObject bleedTime = Obj("BleedTimePopup", canvas);
+        GameObject bleedTime = Hidden("BleedTimePopup", canvas);
         Text bleedTimeText = bleedTime.AddComponent<Text>();
         PlayerHealth health = Add<PlayerHealth>(hurtbox, "m_MaxHealth", 1000000f, "m_HurtSpawn", Effect("PlayerHurt", 0.5f), "m_Corpse", Corpse(),
             "m_DangerTime", 5f, "m_DangerTimeReduction", 1f, "m_InvulnerableTime", 1f, "m_ExtraHitTimePenalty", 1f,
@@ -370,7 +381,7 @@ public static class Scenes
         // the music
         GameObject music = Obj("Music");
         GameObject secondary = Obj("MusicSecondary", music);
-        MusicManager musicManager = Add<MusicManager>(music, "m_Music", new AudioMixer(), "m_LowCutValues", new Vector2(10f, 22000f), "m_HighCutValues", new Vector2(22000f, 500f),
+        MusicManager musicManager = Add<MusicManager>(music, "m_Music", s_Mixer, "m_LowCutValues", new Vector2(10f, 22000f), "m_HighCutValues", new Vector2(22000f, 500f),
             "m_Songs", Songs(), "m_Audios", new[] { music.AddComponent<AudioSource>(), secondary.AddComponent<AudioSource>() }, "m_SecondaryAudioSource", secondary,
             "m_ArtistName", Label("Artist", canvas), "m_SongName", Label("Song", canvas));
 
@@ -405,13 +416,7 @@ public static class Scenes
             "m_LeaderboardText", Label("Leaderboard", leaderboard));
         GameObject retry = Obj("RetryButton", canvas);
         retry.AddComponent<MenuRestartLevel>();
-        Add<MenuLoadScene>(retry, "m_LevelName", "HedgeMaze0");
-
-        // the pathfinding grid
-        GameObject grid = Obj("Grid", null, -12f, -8f);
-        Add<AStarGrid>(grid, "m_WallMask", 1 << Walls, "m_GridSize", new Vector2(24f, 16f), "m_NodeRadius", 0.5f, "indicator", Obj("PathIndicator"));
-        grid.AddComponent<PathFinding>();
-        Add<FlowField>(grid, "m_Target", player.transform, "m_TickRate", 0.25f);
+        Add<MenuLoadScene>(retry, "m_LevelName", endless ? "Endless" : "HedgeMaze0");
 
         // the pickups
         GameObject ammo = Obj("AmmoPickup", null, -8f, 5f);
@@ -428,7 +433,7 @@ public static class Scenes
         if (!endless)
         {
             waveManager = Add<WaveManager>(waves, "m_EmptySpawn", enemies["emptySpawn"], "m_BasicPursue", enemies["basicPursue"], "m_BasicRanged", enemies["basicRanged"],
-                "m_EyeBomb", enemies["eyeBomb"], "m_TurretA", enemies["turretA"], "m_DemonHeadA", enemies["demonHeadA"],
+                "m_EyeBomb", enemies["eyeBomb"], "m_TurretA", enemies["turretA"], "m_MechHorseA", enemies["mechHorseA"], "m_DemonHeadA", enemies["demonHeadA"],
                 "m_WaveAnnouncments", Clips("Wave", 3), "m_WaveFile", Data("HedgeMaze0Waves.txt"));
         }
         else
@@ -441,7 +446,7 @@ public static class Scenes
             Wall(neon, 0f, -4f, 6f, 1f);
             waveManager = Add<EndlessWave>(waves, "m_SpawnCredits", 3, "m_MaxCreditPerSpawn", 2, "m_SpawnCreditIncreaseInterval", 10f, "m_SpawnCreditScoreThreshold", 1000L,
                 "m_Spawners", new[] { Spawner("PursuerSpawner", new[] { enemies["basicPursue"], enemies["eyeBomb"] }, new GameObject[0], 1, 1),
-                    Spawner("ShooterSpawner", new[] { enemies["basicRanged"] }, new[] { enemies["eyeBomb"] }, 1, 2) }.Select(s => s.GetComponent<ThingSpawner>()).ToArray(),
+                    Spawner("ShooterSpawner", new[] { enemies["basicRanged"] }, new[] { enemies["emptySpawn"] }, 1, 2) }.Select(s => s.GetComponent<ThingSpawner>()).ToArray(),
                 "m_FillerSpawner", Spawner("FillerSpawner", new[] { enemies["basicPursue"] }, new GameObject[0], 0, 1).GetComponent<ThingSpawner>(),
                 "m_FirstSpawnDelay", 1f, "m_SpawnInterval", 8f, "m_SpawnIntervalVariance", 2f,
                 "m_BossSpawners", new[] { Spawner("BossSpawner", new[] { enemies["demonHeadA"] }, new GameObject[0], 0, 5) },
@@ -449,6 +454,12 @@ public static class Scenes
                 "m_BottomLeftCorner", new Vector2(-10f, -6f), "m_TopRightCorner", new Vector2(10f, 6f), "m_BlocksSpawning", 1 << Walls,
                 "m_PossibleLevels", levels, "m_PossibleNeonLevels", new[] { neon });
         }
+
+        // the pathfinding grid, after the layout is chosen
+        GameObject grid = Obj("Grid", null, -12f, -8f);
+        Add<AStarGrid>(grid, "m_WallMask", 1 << Walls, "m_GridSize", new Vector2(24f, 16f), "m_NodeRadius", 0.5f, "indicator", Obj("PathIndicator"));
+        grid.AddComponent<PathFinding>();
+        Add<FlowField>(grid, "m_Target", player.transform, "m_TickRate", 0.25f);
 
         Add<PublicVars>(Obj("PublicVars"), "m_Player", player.transform, "m_PlayerAim", aim, "m_PlayerHealth", health, "m_PowerUps", powerUps,
             "m_DecalManager", decals, "m_Music", musicManager, "m_ProjPool", pool, "m_BulletSeqPreloader", preloader, "m_WaveManager", waveManager,

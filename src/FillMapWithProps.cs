@@ -17,6 +17,7 @@ public class FillMapWithProps : MonoBehaviour
             Destroy(prop);
         }
         m_PlacedProps.Clear();
+        SeaManager.instance.ResetCoins();
 
         for (int x = 0; x < size.x; x++)
         {

@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
-// Kept over scene loads: loads the game's levels and the stat scene, and keeps the finished level's stats.
+// Kept over scene loads: loads the game's levels and the stat scene.
 public class LevelManager : MonoBehaviour
 {
     public static LevelManager instance;
@@ -9,16 +9,8 @@ public class LevelManager : MonoBehaviour
     [SerializeField] string[] m_Levels;
     [SerializeField] string m_StatScene;
 
-    float m_LevelScore;
-    float m_LevelTime;
-    bool m_LevelCompleted;
-
     bool m_LoadingStatScene;
     float m_StatSceneTime;
-
-    public float LevelScore { get { return m_LevelScore; } }
-    public float LevelTime { get { return m_LevelTime; } }
-    public bool LevelCompleted { get { return m_LevelCompleted; } }
 
     void Awake()
     {
@@ -47,11 +39,9 @@ public class LevelManager : MonoBehaviour
         SceneManager.LoadScene(m_Levels[level]);
     }
 
+    // The stats are for the stat scene, which is not among these scripts.
     public void SendLevelStats(float score, float levelTime, bool completed)
     {
-        m_LevelScore = score;
-        m_LevelTime = levelTime;
-        m_LevelCompleted = completed;
     }
 
     public void LoadStatScene(float delay, bool completed)

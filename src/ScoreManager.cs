@@ -40,8 +40,8 @@ public class ScoreManager : MonoBehaviour
         float points = value * m_Multiplier;
         m_Score += points;
         GameObject popup = Instantiate(m_ScorePopup, position, Quaternion.identity);
-        popup.GetComponent<ScorePopup>().DisplayScore(points.ToString(), false);
-        m_ScoreText.text = m_Score.ToString();
+        popup.GetComponent<ScorePopup>().DisplayScore(points.ToString("0"), false);
+        m_ScoreText.text = m_Score.ToString("0");
         m_Multiplier += m_MultiplierStep;
     }
 

@@ -23,10 +23,15 @@ public class SeaManager : MonoBehaviour
         }
     }
 
-    public void Initialize()
+    // A map's props are placed afresh: its coins count from none.
+    public void ResetCoins()
     {
         m_Coins = 0;
         m_Collected = 0;
+    }
+
+    public void Initialize()
+    {
         ShowCoins();
     }
 

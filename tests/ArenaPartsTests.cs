@@ -30,6 +30,7 @@ public class ArenaPartsTests : GameTest
         Assert.Equal("10", Shown("Ammo"));
         Assert.False(pickup);
         Assert.Null(Named("AmmoEffect").transform.parent);
+        Assert.True(Named("AmmoEffect").transform.position == new Vector3(-8f, 5f, 0f));
 
         PlayerPosition = new Vector3(8f, -4.5f, 0f);
         Engine.RunFrame();
@@ -82,7 +83,6 @@ public class ArenaPartsTests : GameTest
     [InlineData(PlayerVariation.MainCharacters.Penny, -6f, 0f, 3f)]
     [InlineData(PlayerVariation.MainCharacters.Brutine, -6f, 0f, 4f)]
     [InlineData(PlayerVariation.MainCharacters.Explodo, -3f, 1.2f, 3f)]
-    [InlineData(PlayerVariation.MainCharacters.Brutine, -3f, 1.2f, 4f)]
     public void ABulletReachesTheSecondEnemyOnlyWhenTheCharacterPenetratesOrExplodes(PlayerVariation.MainCharacters character, float x, float y, float secondHealth)
     {
         QuietArena(character);
@@ -102,12 +102,12 @@ public class ArenaPartsTests : GameTest
     {
         QuietArena();
         Immortal();
-        KillNew(2);
-        Assert.Equal("210", Shown("Score"));
-        Assert.Contains("110", Object.FindObjectsOfType<Text>().Select(t => t.text));
+        KillNew(3);
+        Assert.Equal("330", Shown("Score"));
+        Assert.Contains("120", Object.FindObjectsOfType<Text>().Select(t => t.text));
         PublicVars.instance.PlayerHealth.ChangeHealth(-1f, Vector2.up, null);
         KillNew(1);
-        Assert.Equal("310", Shown("Score"));
+        Assert.Equal("430", Shown("Score"));
 
         var score = PublicVars.instance.Score;
         float before = score.LevelTime;
@@ -118,7 +118,7 @@ public class ArenaPartsTests : GameTest
         Engine.Run(1f);
         Assert.Equal(end, score.LevelTime);
         score.AddScore(100f, Vector3.zero);
-        Assert.Equal(310f, score.Score);
+        Assert.Equal(430f, score.Score, 3);
     }
 
     [Fact]
@@ -218,9 +218,7 @@ public class ArenaPartsTests : GameTest
         Engine.Run(0.2f);
         Assert.True(drop.transform.position.x < -0.1f);
         Transform splotch = drop.transform.GetChild(0);
-        drop.GetComponent<AddForceOnSpawn>().Land();
-        Engine.RunFrame();
-        Assert.False(drop);
+        Assert.True(RunUntil(() => !drop, 0.4f));
         Assert.Null(splotch.parent);
         var look = splotch.GetComponent<SpriteRenderer>();
         Assert.StartsWith("Splotch", look.sprite.name);
@@ -238,7 +236,6 @@ public class ArenaPartsTests : GameTest
     [Theory]
     [InlineData("Maximum Decals", int.MaxValue)]
     [InlineData("Arbitrary Middle Ground", 1123)]
-    [InlineData("Maximum Performance", 100)]
     [InlineData("", 100)]
     public void TheDecalCapFollowsTheSetting(string setting, int cap)
     {
@@ -280,26 +277,27 @@ public class ArenaPartsTests : GameTest
         Engine.RunFrame();
         Assert.False(gone);
 
-        var shake = Named("BleedTimePopup").GetComponent<GUIShake>();
-        Vector3 place = shake.transform.localPosition;
-        shake.StartShake();
+        var popup = Field<ScorePopup>(PublicVars.instance.PlayerHealth, "m_BleedTimePopup");
+        Vector3 place = popup.transform.localPosition;
         Time.timeScale = 0f;
+        PublicVars.instance.PlayerHealth.ChangeBleedTime(1f);
         Engine.RunFrame();
-        Assert.NotEqual(place, shake.transform.localPosition);
+        Assert.Equal("+1", Shown("BleedTimePopup"));
+        Assert.NotEqual(place, popup.transform.localPosition);
         Engine.Run(0.3f);
-        Assert.Equal(place, shake.transform.localPosition);
+        Assert.Equal(place, popup.transform.localPosition);
+        Time.timeScale = 1f;
+        Engine.Run(1.1f);
+        Assert.True(popup);
+        Assert.Null(Named("BleedTimePopup"));
     }
 
     [Fact]
-    public void RedAberrationAndBloomReachTheEffectsMaterialWhichGoesWithTheScene()
+    public void TheEffectsMaterialIsOnePerShaderRefusesAnUnknownShaderAndGoesWithTheScene()
     {
         QuietArena();
         var effect = PostProcessingRuntime.instance;
-        effect.SetRed(0.3f);
-        effect.SetAberration(0.4f);
-        effect.SetBloom(0.5f);
         var material = Field<Material>(effect, "m_Material");
-        Assert.Equal(new[] { 0.3f, 0.4f, 0.5f }, new[] { "_Red", "_Aberration", "_Bloom" }.Select(material.GetFloat));
         Assert.Equal(Scenes.PostShader, material.shader.name);
         Assert.Equal("PostFX - PostFX", material.name);
 

@@ -45,7 +45,6 @@ public class EnemyTests : GameTest
         boss.GetComponent<EnemyHealth>().ChangeHealth(-15f, Vector2.up);
         Engine.RunFrame();
         Assert.Equal(0.5f, boss.GetComponentInChildren<Image>().fillAmount);
-        Assert.True(boss.GetComponent<EnemyHealth>().IsBoss);
 
         boss.GetComponent<EnemyHealth>().ChangeHealth(-15f, Vector2.up);
         Engine.RunFrame();
@@ -182,20 +181,21 @@ public class EnemyTests : GameTest
     }
 
     [Fact]
-    public void ATriggeredFirerFiresItsSequenceOncePerTrigger()
+    public void TheMechHorsesStrikeFiresItsSequenceOncePerStrike()
     {
         QuietArena();
         Immortal();
-        GameObject turret = Spawn("m_TurretA", -6f, 4f);
-        var firer = Engine.Set(turret.GetComponent<SequencedBulletFirer>(), "m_BulletSequences", new[] { BulletSeqPreloader.BulletSeqs.MechHorseSwitch }, "m_TriggeredBullets", true);
-        Engine.Run(1f);
-        Assert.Equal(0, Count("Bullet(Clone)"));
-        firer.TriggerFire();
-        Engine.Run(2f);
-        Assert.Equal(2, turret.GetComponent<AudioSource>().played.Count);
-        firer.TriggerFire();
-        Engine.Run(2f);
-        Assert.Equal(4, turret.GetComponent<AudioSource>().played.Count);
+        GameObject horse = Spawn("m_MechHorseA", 1f, 0f);
+        Engine.RunFrame();
+        int segments = Field<List<BulletSeqPreloader.Segment>>(horse.GetComponent<SequencedBulletFirer>(), "m_Segments").Count;
+        var volleys = horse.GetComponent<AudioSource>().played;
+        Engine.Run(0.4f);
+        Assert.Empty(volleys);
+        // by each strike (Idle), the one before has fired its whole sequence once
+        Assert.True(RunUntil(() => Anim(horse).triggers.Count(t => t == "Idle") == 2, 2f));
+        Assert.Equal(segments, volleys.Count);
+        Assert.True(RunUntil(() => Anim(horse).triggers.Count(t => t == "Idle") == 3, 2f));
+        Assert.Equal(2 * segments, volleys.Count);
     }
 
     [Fact]

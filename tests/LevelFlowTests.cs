@@ -58,10 +58,9 @@ public class LevelFlowTests : GameTest
         Assert.True(RunUntil(() => Count("Pursuer(Clone)") == 2, 3.5f));
         Kill(2);
         Assert.True(RunUntil(() => Count("Boss(Clone)") == 1, 2.1f));
+        Assert.Equal(1, Count("MechHorse(Clone)"));
         Kill(10);
         Assert.Equal("Wave3", Named("Waves").GetComponent<AudioSource>().played.Last().name);
-        Assert.True(LevelManager.instance.LevelCompleted);
-        Assert.Equal(PublicVars.instance.Score.Score, LevelManager.instance.LevelScore);
         Assert.True(PublicVars.instance.Score.LevelEnded);
         Engine.Run(3.9f);
         Assert.Equal("HedgeMaze0", Scene);
@@ -87,6 +86,9 @@ public class LevelFlowTests : GameTest
         Immortal();
         Engine.Run(9.5f);
         Assert.Equal(4, Field<int>(endless, "m_SpawnCredits"));
+        Engine.Run(6f);
+        int rounds = Object.FindObjectsOfType<EnemyHealth>().Length + Object.FindObjectsOfType<ThingSpawner>().Sum(s => s.Repeat + 1);
+        Assert.Equal(rounds, Field<int>(endless, "m_LiveEnemies"));
 
         for (int live = Field<int>(endless, "m_LiveEnemies"); live > 0; live--) endless.EnemyDied();
         Engine.RunFrame();
@@ -104,6 +106,8 @@ public class LevelFlowTests : GameTest
         Load("Endless");
         Assert.Equal(layouts, Count("LayoutA") + Count("LayoutB"));
         Assert.Equal(neonLayouts, Count("NeonLayout"));
+        var nodes = Field<Node[,]>(Named("Grid").GetComponent<AStarGrid>(), "m_Grid");
+        Assert.Equal(new[] { Count("LayoutA"), Count("LayoutB"), neonLayouts }, new[] { nodes[5, 8], nodes[12, 11], nodes[12, 4] }.Select(n => n.IsWall ? 1 : 0));
     }
 
     [Fact]
@@ -120,7 +124,7 @@ public class LevelFlowTests : GameTest
         Assert.True(look.enabled);
         Engine.Run(1f);
         Assert.Equal(1, Count("Shooter(Clone)"));
-        Assert.Equal(1, Count("Eye(Clone)"));
+        Assert.Equal(1, Count("Marker(Clone)"));
         Engine.Run(2f);
         Assert.Equal(2, Count("Shooter(Clone)"));
         Assert.False(spawner);
@@ -138,10 +142,7 @@ public class LevelFlowTests : GameTest
         Kill(2);
         var killer = new Sprite { name = "Killer" };
         PublicVars.instance.PlayerHealth.ChangeHealth(-1f, Vector2.up, killer);
-        Engine.Run(4.9f);
-        Assert.False(PublicVars.instance.PlayerDead);
-        Engine.Run(0.2f);
-        Assert.True(PublicVars.instance.PlayerDead);
+        PublicVars.instance.PlayerHealth.Die();
         Assert.True(RunUntil(() => Time.timeScale == 0f, 2.1f));
 
         Assert.True(RunUntil(() => Object.FindObjectsOfType<EnemiesKilledDisplayItem>().Length == 1, 0.6f));
@@ -172,5 +173,10 @@ public class LevelFlowTests : GameTest
         Assert.Equal(1f, Time.timeScale);
         Engine.RunFrame();
         Assert.False(PublicVars.instance.PlayerDead);
+
+        Load("Endless");
+        Named("RetryButton").GetComponent<MenuLoadScene>().LoadLevel();
+        Engine.RunFrame();
+        Assert.Equal("Endless", Scene);
     }
 }

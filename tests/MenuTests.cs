@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using PlayFab;
 using UnityEngine;
@@ -37,6 +38,10 @@ public class MenuTests : GameTest
         Assert.Equal(-8f, db, 3);
         Assert.Equal(new[] { "Cycle", "Cycle", "Cycle", "Cycle", "Up", "Down", "Down" },
             Sounds("Settings").played.Select(c => c.name));
+
+        Load("HedgeMaze0");
+        Field<AudioMixer>(PublicVars.instance.Music, "m_Music").GetFloat("MusicVolume", out float arenaDb);
+        Assert.Equal(db, arenaDb);
     }
 
     [Fact]
@@ -96,7 +101,7 @@ public class MenuTests : GameTest
         float x = Named("MainCamera").transform.position.x;
         Assert.InRange(x, 0.1f, 19.9f);
         Engine.Run(2.5f);
-        Assert.Equal(20f, Named("MainCamera").transform.position.x, 3);
+        Assert.True(Named("MainCamera").transform.position == new Vector3(20f, 0f, -10f));
 
         Click("BackButton", "OnClick");
         var hover = Named("PlayButton").GetComponent<MenuHoverSound>();
@@ -126,11 +131,11 @@ public class MenuTests : GameTest
         var play = Named("PlayButton").GetComponent<MenuLoadScene>();
         play.LoadLevel();
         Assert.NotNull(Named("LoadingBar"));
-        var task = Field<AsyncOperation>(play, "m_LevelLoadTask");
-        Assert.Equal(0f, task.progress);
-        Engine.RunFrame();
-        Assert.Equal(1f, task.progress);
-        Assert.Equal("HedgeMaze0CS", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        var bar = Named("LoadingFill").GetComponent<Image>();
+        var fills = new List<float>();
+        Assert.True(RunUntil(() => { if (bar) fills.Add(bar.fillAmount); return UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "HedgeMaze0CS"; }, 0.2f));
+        Assert.Equal(0f, fills[0]);
+        Assert.Contains(fills, f => f > 0f && f < 1f);
 
         Load("Menu");
         Click("EndlessButton", "LoadLevel");
@@ -161,11 +166,13 @@ public class MenuTests : GameTest
     {
         PlayFabClientAPI.Reachable = false;
         Load("Menu");
+        string first = Field<string>(Named("Login").GetComponent<PlayFabLogin>(), "m_CandidateID");
         Engine.Run(0.1f);
         Assert.False(PlayerPrefs.HasKey("CustomID"));
         PlayFabClientAPI.Reachable = true;
         Engine.Run(0.1f);
         Assert.True(PlayFabClientAPI.IsClientLoggedIn());
         Assert.Matches("^[0-9]{16}$", PlayerPrefs.GetString("CustomID"));
+        Assert.NotEqual(first, PlayerPrefs.GetString("CustomID"));
     }
 }

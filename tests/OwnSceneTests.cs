@@ -108,10 +108,10 @@ public class OwnSceneTests : GameTest
         Add<Coin>(coin, "m_TriggerDistance", 0.6f);
         var props = Add<FillMapWithProps>(Obj("Props"), "m_Props", new[] { coin }, "m_Chance", 0.05f);
         Tilemap cutout = Add<Tilemap>(Obj("Cutout"));
-        cutout.SetTile(new Vector3Int(-15, 0, 0), Wall);
+        for (int y = -10; y < 10; y++) cutout.SetTile(new Vector3Int(-15, y, 0), Wall);
         cutout.gameObject.SetActive(false);
-        PerlinNoiseLevelGen second = Generator("Second", 16, 12, new Vector2Int(20, -6), 4, null, null, props);
-        Generator("First", 30, 20, new Vector2Int(-15, -10), 4, cutout, second, null);
+        PerlinNoiseLevelGen second = Generator("Second", 16, 12, new Vector2Int(20, -6), 4, null, null, null);
+        Generator("First", 30, 20, new Vector2Int(-15, -10), 4, cutout, second, props);
     }
 
     [Fact]
@@ -121,7 +121,7 @@ public class OwnSceneTests : GameTest
         Engine.Run(2f / 60f);
         Tilemap map = Named("FirstMap").GetComponent<Tilemap>(), side = Named("FirstWallSide").GetComponent<Tilemap>();
         var cells = (from x in Enumerable.Range(-15, 30) from y in Enumerable.Range(-10, 20) select new Vector3Int(x, y, 0)).ToList();
-        Assert.All(cells.Where(c => c.x == -14 || c.x == 14 || c.y == -10 || c.y == 9), c => Assert.Same(Wall, map.GetTile(c)));
+        Assert.All(cells.Where(c => c.x > -15 && (c.x == -14 || c.x == 14 || c.y == -10 || c.y == 9)), c => Assert.Same(Wall, map.GetTile(c)));
         Assert.Null(map.GetTile(new Vector3Int(-15, 0, 0)));
         Assert.Null(map.GetTile(new Vector3Int(0, 0, 0)));
         Assert.InRange(cells.Count(c => !map.HasTile(c)), 60, 600);
@@ -133,7 +133,8 @@ public class OwnSceneTests : GameTest
         Assert.Null(next.GetTile(new Vector3Int(28, 0, 0)));
         var coins = Object.FindObjectsOfType<Coin>();
         Assert.NotEmpty(coins);
-        Assert.All(coins, c => Assert.False(next.HasTile(new Vector3Int(Mathf.FloorToInt(c.transform.position.x), Mathf.FloorToInt(c.transform.position.y), 0))));
+        var coinCells = coins.Select(c => new Vector3Int(Mathf.FloorToInt(c.transform.position.x), Mathf.FloorToInt(c.transform.position.y), 0));
+        Assert.All(coinCells, c => Assert.True(cells.Contains(c) && !map.HasTile(c)));
         Assert.Equal("0 / " + coins.Length, Shown("Coins"));
         PlayerPosition = coins[0].transform.position;
         Engine.RunFrame();

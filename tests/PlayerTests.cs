@@ -146,6 +146,9 @@ public class PlayerTests : GameTest
         Engine.SetAxis("Horizontal", 1f);
         Tap("Teleport");
         Assert.Equal(5f, PlayerPosition.x, 1);
+        PlayerPosition = new Vector3(9.98f, 0f, 0f);
+        Tap("Teleport");
+        Assert.InRange(PlayerPosition.x, 10.5f, 11.6f);
     }
 
     [Fact]

@@ -14,6 +14,8 @@ namespace UnityEngine
     public static class Engine
     {
         public const float FrameTime = 1f / 60f;
+        // An asynchronous load's progress rises by this each frame to 0.9, then the scene loads.
+        const float LoadStep = 0.3f;
 
         internal static List<GameObject> s_Objects = new List<GameObject>();
         internal static List<Component> s_Components = new List<Component>();
@@ -37,6 +39,7 @@ namespace UnityEngine
         {
             var go = new GameObject(name);
             go.m_Asset = true;
+            Track(go, false);
             return go;
         }
 
@@ -90,8 +93,9 @@ namespace UnityEngine
             for (int i = 0; i < frames; i++) RunFrame();
         }
 
-        // One frame: Start for the new ones, FixedUpdate and the physics step, Update, LateUpdate,
-        // pending destroys, then a pending scene load.
+        // One frame: Start for the new ones, FixedUpdate and the physics step, Update, the animators'
+        // events, LateUpdate, pending destroys, then a pending scene load (an asynchronous one once
+        // its progress has risen).
         public static void RunFrame()
         {
             Time.frameCount++;
@@ -119,9 +123,14 @@ namespace UnityEngine
                 Physics2D.Step(Time.deltaTime);
             }
             SendAll("Update");
+            foreach (Animator a in s_Components.OfType<Animator>().ToList())
+            {
+                if (a.enabled && a.gameObject.IsLive && a.gameObject.activeInHierarchy) a.Step(Time.deltaTime);
+            }
             SendAll("LateUpdate");
             DestroyPending();
-            if (s_PendingScene >= 0) LoadPendingScene();
+            if (s_PendingOperation != null && s_PendingOperation.progress < 0.9f) s_PendingOperation.progress = Math.Min(0.9f, s_PendingOperation.progress + LoadStep);
+            else if (s_PendingScene >= 0) LoadPendingScene();
         }
 
         // A new start: every object, scene, prefab, input and preference is gone.
@@ -134,6 +143,7 @@ namespace UnityEngine
             s_PendingDestroy.Clear();
             s_Scenes.Clear();
             s_PendingScene = -1;
+            s_PendingOperation = null;
             s_ActiveScene = -1;
             s_Loading = 0;
             Errors.Clear();
@@ -151,6 +161,19 @@ namespace UnityEngine
         }
 
         // ---- the player loop ----
+
+        // The frame and the queries go over live objects only: an asset's parts are kept out of the lists.
+        internal static void Track(GameObject go, bool live)
+        {
+            if (live) s_Objects.Add(go);
+            else s_Objects.Remove(go);
+            foreach (Component c in go.m_Components)
+            {
+                if (live) s_Components.Add(c);
+                else s_Components.Remove(c);
+            }
+            foreach (Transform child in go.transform.m_Children) Track(child.gameObject, live);
+        }
 
         static IEnumerable<MonoBehaviour> Behaviours()
         {

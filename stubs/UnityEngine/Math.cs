@@ -114,6 +114,8 @@ namespace UnityEngine
         public Vector3Int(int x, int y, int z) { this.x = x; this.y = y; this.z = z; }
 
         public static Vector3Int operator +(Vector3Int a, Vector3Int b) { return new Vector3Int(a.x + b.x, a.y + b.y, a.z + b.z); }
+        public static Vector3Int Min(Vector3Int a, Vector3Int b) { return new Vector3Int(Math.Min(a.x, b.x), Math.Min(a.y, b.y), Math.Min(a.z, b.z)); }
+        public static Vector3Int Max(Vector3Int a, Vector3Int b) { return new Vector3Int(Math.Max(a.x, b.x), Math.Max(a.y, b.y), Math.Max(a.z, b.z)); }
         public static bool operator ==(Vector3Int a, Vector3Int b) { return a.Equals(b); }
         public static bool operator !=(Vector3Int a, Vector3Int b) { return !a.Equals(b); }
         public bool Equals(Vector3Int o) { return x == o.x && y == o.y && z == o.z; }

@@ -187,8 +187,8 @@ namespace UnityEngine
         {
             this.name = name;
             transform = new Transform();
-            Attach(transform);
             Engine.s_Objects.Add(this);
+            Attach(transform);
         }
 
         internal bool IsLive { get { return !m_Destroyed && !transform.root.gameObject.m_Asset; } }
@@ -211,7 +211,7 @@ namespace UnityEngine
         {
             c.gameObject = this;
             m_Components.Add(c);
-            Engine.s_Components.Add(c);
+            if (IsLive) Engine.s_Components.Add(c);
         }
 
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
@@ -324,9 +324,11 @@ namespace UnityEngine
             {
                 Vector3 pos = position, scale = lossyScale;
                 Quaternion rot = rotation;
+                bool live = gameObject.IsLive;
                 if (m_Parent != null) m_Parent.m_Children.Remove(this);
                 m_Parent = value;
                 if (value != null) value.m_Children.Add(this);
+                if (live != gameObject.IsLive) Engine.Track(gameObject, !live);
                 position = pos;
                 rotation = rot;
                 localScale = value == null ? scale : new Vector3(scale.x / value.lossyScale.x, scale.y / value.lossyScale.y, scale.z / value.lossyScale.z);

@@ -43,12 +43,33 @@ namespace UnityEngine
 
     public class AnimatorOverrideController : RuntimeAnimatorController { }
 
-    // Keeps the triggers set, in order, and the float values.
+    // A method sent to the animated object's behaviours once its time in the clip has passed.
+    [Serializable]
+    public class AnimationEvent
+    {
+        public float time;
+        public string functionName;
+    }
+
+    // Keeps the triggers set, in order, and the float values; plays its clip's events.
     public class Animator : Behaviour
     {
         public RuntimeAnimatorController runtimeAnimatorController;
+        public AnimationEvent[] events = new AnimationEvent[0];
         public readonly List<string> triggers = new List<string>();
         readonly Dictionary<string, float> m_Floats = new Dictionary<string, float>();
+        float m_Time;
+
+        internal void Step(float deltaTime)
+        {
+            float before = m_Time;
+            m_Time += deltaTime;
+            foreach (AnimationEvent e in events)
+            {
+                if (e.time < before || e.time >= m_Time) continue;
+                foreach (MonoBehaviour b in gameObject.m_Components.OfType<MonoBehaviour>().ToList()) Engine.Send(b, e.functionName);
+            }
+        }
 
         public void SetTrigger(string name) { triggers.Add(name); }
         public void SetFloat(string name, float value) { m_Floats[name] = value; }
