@@ -14,8 +14,6 @@ public static class Program
 {
     public static void Main()
     {
-        CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
-        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         Scenes.Register();
         UnityEngine.SceneManagement.SceneManager.LoadScene("Menu");
         Engine.RunFrame();
@@ -41,12 +39,12 @@ public static class Program
     {
         switch (w[0])
         {
-            case "wait": Engine.Run(float.Parse(w[1])); PrintScreen(); break;
+            case "wait": Engine.Run(Number(w[1])); PrintScreen(); break;
             case "hold": Engine.Hold(w[1]); break;
             case "release": Engine.Release(w[1]); break;
             case "tap": Engine.Hold(w[1]); Engine.RunFrame(); Engine.Release(w[1]); break;
-            case "axis": Engine.SetAxis(w[1], float.Parse(w[2])); break;
-            case "mouse": Engine.SetMouse(float.Parse(w[1]), float.Parse(w[2])); break;
+            case "axis": Engine.SetAxis(w[1], Number(w[2])); break;
+            case "mouse": Engine.SetMouse(Number(w[1]), Number(w[2])); break;
             case "click": Click(w[1], w[2], w.Length > 3 ? w[3] : null); Engine.RunFrame(); break;
             case "screen": PrintScreen(); break;
             default: Console.WriteLine("! unknown command " + w[0]); break;
@@ -68,10 +66,13 @@ public static class Program
         throw new ArgumentException(objectName + " has no method " + method);
     }
 
+    // The commands' numbers are written with a point, whatever the machine's language.
+    static float Number(string word) { return float.Parse(word, CultureInfo.InvariantCulture); }
+
     static object Argument(string arg, Type type)
     {
         if (type == typeof(int)) return int.Parse(arg);
-        if (type == typeof(float)) return float.Parse(arg);
+        if (type == typeof(float)) return Number(arg);
         if (type == typeof(string)) return arg;
         GameObject go = Named(arg) ?? throw new ArgumentException("no active object " + arg);
         return type == typeof(GameObject) ? go : go.GetComponent(type);

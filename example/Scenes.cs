@@ -90,7 +90,7 @@ public static class Scenes
                 "Penetrate", name == "Penny", "Explode", name == "Explodo"));
         }
         Add<GlobalVars>(Obj("GlobalVars"), "m_Characters", characters);
-        Add<LevelManager>(Obj("LevelManager"), "m_Levels", new[] { "HedgeMaze0" }, "m_StatScene", "Menu");
+        Add<LevelManager>(Obj("LevelManager"), "m_StatScene", "Menu");
         Add<SFX>(Obj("SFX"), "m_LightGunClips", Clips("LightGun"), "m_MediumGunClips", Clips("MediumGun"), "m_HeavyGunClips", Clips("HeavyGun"),
             "m_PlayerBulletBursts", Clips("Burst"), "m_SmallEnemyDeaths", Clips("EnemyDeath"), "m_Teleports", Clips("Teleport"),
             "m_BloodDrips", Clips("BloodDrip"), "m_BloodSplats", Clips("BloodSplat"));
@@ -171,7 +171,7 @@ public static class Scenes
         GameObject cut = Obj("CutScene");
         cut.AddComponent<AudioSource>();
         Add<CutScene>(cut, "m_DialogueLines", new[] { "The maze woke up.", "Something is inside.", "Go." }, "m_AccompanyingImages", images,
-            "m_SoundClips", Clips("Voice", 3), "m_TypingInterval", 0.05f, "m_DialogueText", Label("Dialogue", canvas));
+            "m_SoundClips", Clips("Voice", 3), "m_TypingInterval", 0.05f, "m_DialogueText", Label("Dialogue", canvas), "m_NextScene", "HedgeMaze0");
     }
 
     // ---- HedgeMaze0 and Endless ----

@@ -88,6 +88,8 @@ public class AStarGrid : MonoBehaviour {
                         Gizmos.color = Color.red;
                     }
                 }
+
+                Gizmos.DrawCube(n.Position, Vector3.one * m_NodeDiameter);
             }
         }
     }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 public class BulletSeqPreloader : MonoBehaviour
@@ -93,7 +94,7 @@ public class BulletSeqPreloader : MonoBehaviour
             seqSegment.Bullets = new List<BulletAndAngle>();
             m_SeqString = m_SeqListString[i].Split('|');
             print(m_SeqString[m_SeqString.Length - 1]);
-            seqSegment.Delay = float.Parse(m_SeqString[m_SeqString.Length - 1]);
+            seqSegment.Delay = float.Parse(m_SeqString[m_SeqString.Length - 1], CultureInfo.InvariantCulture);
 
             for(int j = 0; j < m_SeqString.Length - 1; j++)
             {
@@ -101,7 +102,7 @@ public class BulletSeqPreloader : MonoBehaviour
                 bulletAndAngle = new BulletAndAngle();
                 m_BulletAndAngleString = m_SeqString[j].Split(',');
                 bulletAndAngle.Bullet = projDict[m_BulletAndAngleString[0]];
-                bulletAndAngle.Angle = float.Parse(m_BulletAndAngleString[1]);
+                bulletAndAngle.Angle = float.Parse(m_BulletAndAngleString[1], CultureInfo.InvariantCulture);
                 seqSegment.Bullets.Add(bulletAndAngle);
             }
             SegmentList.Add(seqSegment);

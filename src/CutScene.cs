@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 public class CutScene : MonoBehaviour {
@@ -110,7 +111,7 @@ public class CutScene : MonoBehaviour {
 
     void EndDialogue()
     {
-        LevelManager.instance.LoadLevel(0);
+        SceneManager.LoadScene(m_NextScene);
     }
 
 }

@@ -58,7 +58,7 @@ public class IntervalShoot : MonoBehaviour
                 if (Time.time > m_Timer + m_Windup)
                 {
                     m_State = ShootingStates.shooting;
-                    m_Timer = Time.time + m_BulletInterval;
+                    m_Timer = Time.time;
                     m_BulletIndex = 0;
                     anim.SetTrigger("Idle");
                     anim.SetFloat("Magnitude", 1f);

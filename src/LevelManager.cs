@@ -1,12 +1,11 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
-// Kept over scene loads: loads the game's levels and the stat scene.
+// Kept over scene loads: loads the stat scene.
 public class LevelManager : MonoBehaviour
 {
     public static LevelManager instance;
 
-    [SerializeField] string[] m_Levels;
     [SerializeField] string m_StatScene;
 
     bool m_LoadingStatScene;
@@ -32,11 +31,6 @@ public class LevelManager : MonoBehaviour
             m_LoadingStatScene = false;
             SceneManager.LoadScene(m_StatScene);
         }
-    }
-
-    public void LoadLevel(int level)
-    {
-        SceneManager.LoadScene(m_Levels[level]);
     }
 
     // The stats are for the stat scene, which is not among these scripts.

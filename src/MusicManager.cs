@@ -47,6 +47,12 @@ public class MusicManager : MonoBehaviour {
 
         //song and info
         m_ChosenSong = m_SongOverride ? m_SongOverride : ChoseSong();
+        //every song is turned off: no music
+        if (!m_ChosenSong)
+        {
+            enabled = false;
+            return;
+        }
         m_IntroLength = m_ChosenSong.MusicIntro.length;
         m_LoopLength = m_ChosenSong.MusicLoop.length;
         m_ArtistName.text = m_ChosenSong.ArtistName;
@@ -76,6 +82,11 @@ public class MusicManager : MonoBehaviour {
 
     MusicDTO ChoseSong()
     {
+        if (!System.Array.Exists(m_Songs, s => !PlayerPrefs.HasKey(s.SongName) || PlayerPrefs.GetInt(s.SongName) == 1))
+        {
+            return null;
+        }
+
         //choose random index
         MusicDTO song = m_Songs[Random.Range(0, m_Songs.Length)];
 

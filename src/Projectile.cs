@@ -163,7 +163,7 @@ public class Projectile : MonoBehaviour
                         other.gameObject.GetComponent<Health>().ChangeHealth(-m_Damage, m_Direction);
                     }
 
-                    if (PublicVars.instance.PowerUps.PowerUpActive[PowerUps.Types.PENNY] && m_CanPenetrate)
+                    if (m_Type == ProjTypes.player && PublicVars.instance.PowerUps.PowerUpActive[PowerUps.Types.PENNY] && m_CanPenetrate)
                     {
                         m_CanPenetrate = false;
                         despawn = false;
@@ -185,7 +185,7 @@ public class Projectile : MonoBehaviour
     {
         Instantiate(m_Explosion, m_VisualObject.transform.position, Quaternion.identity);
 
-        if (PublicVars.instance.Explode)
+        if (m_Type == ProjTypes.player && PublicVars.instance.Explode)
         {
             Collider2D[] cols = Physics2D.OverlapCircleAll(transform.position, m_ExplosionRadius);
 

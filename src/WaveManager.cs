@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 public class WaveManager : MonoBehaviour, IWaveManager
@@ -99,13 +100,13 @@ public class WaveManager : MonoBehaviour, IWaveManager
 			{
 				Waves.Wave wave = new Waves.Wave();
 				m_EnemyAndPosString = m_WaveString[j].Split('|');
-				wave.Delay = float.Parse(m_EnemyAndPosString[m_EnemyAndPosString.Length - 1]);
+				wave.Delay = float.Parse(m_EnemyAndPosString[m_EnemyAndPosString.Length - 1], CultureInfo.InvariantCulture);
 				for (int k = 0; k < m_EnemyAndPosString.Length - 1; k++)
 				{
 					Waves.EnemyandPos enemyPos = new Waves.EnemyandPos();
 					m_EnemyAndPosElementsString = m_EnemyAndPosString[k].Split(',');
 					enemyPos.Enemy = m_EnemyAndPosElementsString[0];
-					enemyPos.Position = new Vector3(float.Parse(m_EnemyAndPosElementsString[1]), float.Parse(m_EnemyAndPosElementsString[2]));
+					enemyPos.Position = new Vector3(float.Parse(m_EnemyAndPosElementsString[1], CultureInfo.InvariantCulture), float.Parse(m_EnemyAndPosElementsString[2], CultureInfo.InvariantCulture));
 
 					wave.Enemies.Add(enemyPos);
 				}

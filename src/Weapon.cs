@@ -90,7 +90,7 @@ public class Weapon : MonoBehaviour
 			m_PlayedAudioThisFrame = true;
 			if (m_3DSound)
 			{
-				aud.PlayOneShot(m_LastBullet);
+				aud.PlayOneShot(frenzied ? m_LastBullet : m_RegularBullet);
 			}
 			else
 			{

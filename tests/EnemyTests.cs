@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -112,6 +113,8 @@ public class EnemyTests : GameTest
         QuietArena();
         Immortal();
         GameObject shooter = Spawn("m_BasicRanged", -5f, 0f);
+        // Explodo's explosions are for its own bullets
+        GameObject behind = Still("m_TurretA", 0.8f, 0f);
         Assert.True(RunUntil(() => Anim(shooter).triggers.Contains("Windup"), 1f));
         Assert.False(shooter.GetComponent<Pursue>().Active);
         Assert.True(RunUntil(() => Count("AimedBullet(Clone)") == 3, 2f));
@@ -122,6 +125,7 @@ public class EnemyTests : GameTest
 
         Assert.True(RunUntil(() => Count("AimedBullet(Clone)") == 0, 1f));
         Assert.True(PublicVars.instance.PlayerHealth.Bleeding);
+        Assert.Equal(4f, Field<float>(behind.GetComponent<EnemyHealth>(), "m_CurrentHealth"));
         Assert.Equal(3, Field<List<Projectile>>(PublicVars.instance.ProjPool, "m_SelfAimedRegList").Count);
 
         PlayerPosition = new Vector3(-5f, -5f, 0f);
@@ -152,6 +156,7 @@ public class EnemyTests : GameTest
     [Fact]
     public void TheTenSequenceFilesParseAndAFirerFiresItsSegmentsAtTheirAnglesAndDelays()
     {
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
         QuietArena();
         Immortal();
         var preloader = PublicVars.instance.BulletSeqPreloader;
@@ -201,6 +206,7 @@ public class EnemyTests : GameTest
     [Fact]
     public void TheWaveFileIsReadWithSpacesAndLineBreaksIntoListsWavesAndEnemies()
     {
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
         SceneManagement();
         var waves = Named("Waves").GetComponent<WaveManager>();
         Engine.Set(waves, "m_WaveFile", new TextAsset("basicPursue, 1, 2 |\n eyeBomb,-3,4| 0.5 !\r\n 3 $ shield,4,5|1!0"));

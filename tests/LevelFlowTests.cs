@@ -15,9 +15,10 @@ public class LevelFlowTests : GameTest
     }
 
     [Fact]
-    public void CutsceneTypesItsLinesWithBlipsAndLoadsLevelZeroAfterTheLast()
+    public void CutsceneTypesItsLinesWithBlipsAndLoadsItsNextSceneAfterTheLast()
     {
         Load("HedgeMaze0CS");
+        Engine.Set(Named("CutScene").GetComponent<CutScene>(), "m_NextScene", "Endless");
         Engine.Run(0.3f);
         string typed = Shown("Dialogue");
         Assert.StartsWith(typed, "The maze woke up.");
@@ -35,7 +36,7 @@ public class LevelFlowTests : GameTest
         Assert.Equal("Go.", Shown("Dialogue"));
         Assert.Equal("HedgeMaze0CS", Scene);
         Tap("Positive");
-        Assert.Equal("HedgeMaze0", Scene);
+        Assert.Equal("Endless", Scene);
     }
 
     [Fact]

@@ -86,6 +86,14 @@ public class MenuTests : GameTest
             Load("HedgeMaze0");
             Assert.Equal("Song B", Shown("Song"));
         }
+
+        // every song off: the level starts without music
+        Load("Menu");
+        Click("OptionsButton", "OnClick");
+        Click("SongBToggle", "ToggleSong");
+        Load("HedgeMaze0");
+        Assert.False(PublicVars.instance.Music.enabled);
+        Assert.Empty(PublicVars.instance.Music.GetComponent<AudioSource>().played);
     }
 
     [Fact]

@@ -191,6 +191,7 @@ namespace UnityEngine
     {
         public static Color color;
         public static void DrawWireCube(Vector3 center, Vector3 size) { }
+        public static void DrawCube(Vector3 center, Vector3 size) { }
     }
 
     // Kept in memory for the process.
