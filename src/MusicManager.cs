@@ -82,7 +82,7 @@ public class MusicManager : MonoBehaviour {
 
     MusicDTO ChoseSong()
     {
-        if (!System.Array.Exists(m_Songs, s => !PlayerPrefs.HasKey(s.SongName) || PlayerPrefs.GetInt(s.SongName) == 1))
+        if (!System.Array.Exists(m_Songs, SongOn))
         {
             return null;
         }
@@ -91,7 +91,7 @@ public class MusicManager : MonoBehaviour {
         MusicDTO song = m_Songs[Random.Range(0, m_Songs.Length)];
 
         //return the song index if it's on by default, or it's not been seen yet, or it's on
-        if ((!PlayerPrefs.HasKey(song.SongName)) || PlayerPrefs.GetInt(song.SongName) == 1)
+        if (SongOn(song))
         {
             return song;
         }
@@ -100,6 +100,11 @@ public class MusicManager : MonoBehaviour {
         {
             return ChoseSong();
         }
+    }
+
+    static bool SongOn(MusicDTO song)
+    {
+        return (!PlayerPrefs.HasKey(song.SongName)) || PlayerPrefs.GetInt(song.SongName) == 1;
     }
 
     //for when the player is about to die
