@@ -93,11 +93,11 @@ public class Health : MonoBehaviour
             {
                 float length = Random.Range(0f, 2f);
 
-                if (!Physics2D.Raycast(transform.position, damageDirection, length, (int)m_Walls))
+                if (!Physics2D.Raycast(transform.position, damageDirection, length, m_Walls))
                 {
                     Vector3 blockPosition = transform.position + (Vector3)damageDirection.normalized * length;
 
-                    if (!Physics2D.OverlapBox(blockPosition, Vector2.one * 0.5f, 0f, (int)m_Walls))
+                    if (!Physics2D.OverlapBox(blockPosition, Vector2.one * 0.5f, 0f, m_Walls))
                     {
                         Instantiate(m_PossibleBloodSplatters[Random.Range(0, m_PossibleBloodSplatters.Length)], blockPosition, Quaternion.Euler(0f, 0f, angle - 90f));
                         hitWalls++;

@@ -38,7 +38,7 @@ public class IntervalShoot : MonoBehaviour
 
             if (m_State == ShootingStates.pursue)
             {
-                if (!Physics2D.Linecast(transform.position, PublicVars.instance.Player.position, (int)m_BlocksSight))
+                if (!Physics2D.Linecast(transform.position, PublicVars.instance.Player.position, m_BlocksSight))
                 {
                     // Player in line of sight, start shooter state cycle.
                     m_State = ShootingStates.windup;

@@ -119,7 +119,7 @@ public class Projectile : MonoBehaviour
     {
         transform.position = position;
 
-        m_VisualObject.GetComponent<Animator>().runtimeAnimatorController = projDTO.AnimatorOverride as RuntimeAnimatorController;
+        m_VisualObject.GetComponent<Animator>().runtimeAnimatorController = projDTO.AnimatorOverride;
     }
 
     public void SetSourceObject(GameObject source)
