@@ -89,8 +89,7 @@ public class BulletSeqPreloader : MonoBehaviour
 
         for (int i = 0; i < m_SeqListString.Length; i++)
         {
-            Segment seqSegment;
-            seqSegment = new Segment();
+            Segment seqSegment = new Segment();
             seqSegment.Bullets = new List<BulletAndAngle>();
             m_SeqString = m_SeqListString[i].Split('|');
             print(m_SeqString[m_SeqString.Length - 1]);
@@ -98,8 +97,7 @@ public class BulletSeqPreloader : MonoBehaviour
 
             for(int j = 0; j < m_SeqString.Length - 1; j++)
             {
-                BulletAndAngle bulletAndAngle;
-                bulletAndAngle = new BulletAndAngle();
+                BulletAndAngle bulletAndAngle = new BulletAndAngle();
                 m_BulletAndAngleString = m_SeqString[j].Split(',');
                 bulletAndAngle.Bullet = projDict[m_BulletAndAngleString[0]];
                 bulletAndAngle.Angle = float.Parse(m_BulletAndAngleString[1], CultureInfo.InvariantCulture);

@@ -110,7 +110,7 @@ public class EndlessWave : MonoBehaviour, IWaveManager
     {
         if (boss)
         {
-            GameObject newEnemy = Instantiate(enemy, Vector3.zero, Quaternion.identity);
+            Instantiate(enemy, Vector3.zero, Quaternion.identity);
             m_LiveEnemies++;
             return;
         }
@@ -124,7 +124,7 @@ public class EndlessWave : MonoBehaviour, IWaveManager
         }
         else
         {
-            GameObject newEnemy = Instantiate(enemy, randomSpot, Quaternion.identity);
+            Instantiate(enemy, randomSpot, Quaternion.identity);
             m_LiveEnemies++;
         }
     }

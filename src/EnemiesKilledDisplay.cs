@@ -152,9 +152,7 @@ public class EnemiesKilledDisplay : MonoBehaviour
 
         // 60 * m_MaxDisplayTime is the threshold. For example, with a max of 5 the threshold is
         // 300: 900 sprites give 900 / 5 / 60 = 3 per tick, while 100 sprites give 1.
-        var framesToDisplay = m_Sprites.Count > 60 * m_MaxDisplayTime ? Mathf.RoundToInt(m_Sprites.Count / m_MaxDisplayTime / 60) : 1;
-
-        m_ToDisplayPerFrame = framesToDisplay;
+        m_ToDisplayPerFrame = m_Sprites.Count > 60 * m_MaxDisplayTime ? Mathf.RoundToInt(m_Sprites.Count / m_MaxDisplayTime / 60) : 1;
 
         // Integer division gives the number of ticks. If ticks times the interval exceed the max,
         // the interval shrinks. For example, 300 ticks at 0.05 is 15 > 5, so the interval becomes

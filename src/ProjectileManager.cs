@@ -10,7 +10,7 @@ public class ProjectileManager : MonoBehaviour
     {
         if (instance == null)
         {
-            instance = this; ;
+            instance = this;
         }
         if (instance != this)
         {
