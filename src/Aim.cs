@@ -403,22 +403,22 @@ public class Aim : MonoBehaviour
                         m_TeleportTime = Time.time;
                         float width = 1f;
 
-                        float dist_3 = PublicVars.instance.PowerUps.PowerUpActive[PowerUps.Types.DASH_OVERSHOOT] ? teleDist + 3.5f : teleDist + 1f;
+                        float hitDist = PublicVars.instance.PowerUps.PowerUpActive[PowerUps.Types.DASH_OVERSHOOT] ? teleDist + 3.5f : teleDist + 1f;
                         for (int i = 0; i < m_DashGhosts.Length; i++)
                         {
-                            m_DashGhosts[i].SetDashGhost(i + 1, m_DashGhosts.Length, spriteOg, spriteOg + ShiftTranslation.normalized * (dist_3 - 1), sr.sprite);
+                            m_DashGhosts[i].SetDashGhost(i + 1, m_DashGhosts.Length, spriteOg, spriteOg + ShiftTranslation.normalized * (hitDist - 1), sr.sprite);
                         }
                         
-                        RaycastHit2D[] pushColliders2 = Physics2D.CircleCastAll(m_TeleportOrigin - ShiftTranslation.normalized /*backing up a little*/, width / 2, ShiftTranslation, dist_3, m_EnemyLayers);
-                        if (pushColliders2.Length > 0)
+                        RaycastHit2D[] enemyHits = Physics2D.CircleCastAll(m_TeleportOrigin - ShiftTranslation.normalized /*backing up a little*/, width / 2, ShiftTranslation, hitDist, m_EnemyLayers);
+                        if (enemyHits.Length > 0)
                         {
-                            bool nomagnitude = false;
-                            if (pushColliders2.Length > 1)
+                            bool skipOvershoot = false;
+                            if (enemyHits.Length > 1)
                             {
                                 PublicVars.instance.PowerUps.IncrementPopupCounter(PowerUps.Types.FAT_DASH, transform.position + Vector3.down*2);
                                 if (!PublicVars.instance.PowerUps.PowerUpActive[PowerUps.Types.FAT_DASH])
                                 {
-                                    nomagnitude = true;
+                                    skipOvershoot = true;
                                 }
                             }
                             if(m_CurrentTeleCharges < 2)
@@ -433,15 +433,15 @@ public class Aim : MonoBehaviour
                             m_CurrentAmmo = m_MaxAmmo;
                             UpdateAmmoIcons(false);
 
-                            float shieldFactor = PublicVars.instance.PowerUps.PowerUpActive[PowerUps.Types.BOSS_DASH] ? -20 : -5;
-                            foreach (RaycastHit2D col in pushColliders2)
+                            float dashDamage = PublicVars.instance.PowerUps.PowerUpActive[PowerUps.Types.BOSS_DASH] ? -20 : -5;
+                            foreach (RaycastHit2D col in enemyHits)
                             {
-                                col.transform.gameObject.GetComponent<EnemyHealth>().ChangeHealth(shieldFactor, m_TeleportDir, 3, pushColliders2.Length * 15);
+                                col.transform.gameObject.GetComponent<EnemyHealth>().ChangeHealth(dashDamage, m_TeleportDir, 3, enemyHits.Length * 15);
                                 if (col.transform.gameObject.GetComponent<EnemyHealth>().IsBoss)
                                 {
                                     PublicVars.instance.PowerUps.IncrementPopupCounter(PowerUps.Types.BOSS_DASH, col.transform.position);
                                 }
-                                if (!nomagnitude)
+                                if (!skipOvershoot)
                                 {
                                     if((col.transform.position - transform.position).sqrMagnitude < 2)
                                     {
@@ -451,17 +451,17 @@ public class Aim : MonoBehaviour
                                 
                             }
                             SFX.instance.PlayFX(m_TeleportSquish, m_SquishVolume);
-                            if(pushColliders2.Length > 1)
+                            if(enemyHits.Length > 1)
                             {
                                 SFX.instance.PlayFX(m_TeleMultiBlip, m_MultiBlipVolume);
                             }
                         }
 
 
-                        RaycastHit2D[] pushColliders3 = Physics2D.CircleCastAll(m_TeleportOrigin - ShiftTranslation.normalized /*backing up a little*/, width / 2, ShiftTranslation, teleDist + 1f, m_BloodBagLayers);
-                        if (pushColliders3.Length > 0)
+                        RaycastHit2D[] bloodBagHits = Physics2D.CircleCastAll(m_TeleportOrigin - ShiftTranslation.normalized /*backing up a little*/, width / 2, ShiftTranslation, teleDist + 1f, m_BloodBagLayers);
+                        if (bloodBagHits.Length > 0)
                         {
-                            foreach (RaycastHit2D col in pushColliders3)
+                            foreach (RaycastHit2D col in bloodBagHits)
                             {
                                 if (col.transform.gameObject.GetComponent<BloodBag>())
                                 {

@@ -85,7 +85,7 @@ public class Health : MonoBehaviour
         float angle = Mathf.Atan2(damageDirection.y, damageDirection.x) * Mathf.Rad2Deg;
 
         int splatters = Random.Range(m_MinSplatters, m_MaxSplatters + 1);
-        int hitWalls = 0;
+        int placedSplatters = 0;
 
         for (int j = 0; j < multiplier; j++)
         {
@@ -100,12 +100,12 @@ public class Health : MonoBehaviour
                     if (!Physics2D.OverlapBox(blockPosition, Vector2.one * 0.5f, 0f, m_Walls))
                     {
                         Instantiate(m_PossibleBloodSplatters[Random.Range(0, m_PossibleBloodSplatters.Length)], blockPosition, Quaternion.Euler(0f, 0f, angle - 90f));
-                        hitWalls++;
+                        placedSplatters++;
                     }
                 }
             }
 
-            if (hitWalls == 0 && m_PossibleBloodSplatters.Length > 0)
+            if (placedSplatters == 0 && m_PossibleBloodSplatters.Length > 0)
             {
                 Instantiate(m_PossibleBloodSplatters[Random.Range(0, m_PossibleBloodSplatters.Length)], transform.position, Quaternion.Euler(0f, 0f, angle - 90f));
             }

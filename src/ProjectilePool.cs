@@ -79,17 +79,17 @@ public class ProjectilePool : MonoBehaviour
         return (m_SelfAimedRegList.Count > 0);
     }
 
-    public bool AddSelfAimHeat()
+    public bool CheckSelfAimHeat()
     {
         return (m_SelfAimedHeatList.Count > 0);
     }
 
-    public bool AddSelfPropReg()
+    public bool CheckSelfPropReg()
     {
         return (m_SelfPropelledRegList.Count > 0);
     }
 
-    public bool AddSelfPropHeat()
+    public bool CheckSelfPropHeat()
     {
         return (m_SelfPropelledHeatList.Count > 0);
     }
