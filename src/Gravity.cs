@@ -142,7 +142,7 @@ public class Gravity : MonoBehaviour
         
         m_MomentumDirection -= m_MomentumDirection * drag * Time.deltaTime;
         m_ThrustDirection = new Vector2(Input.GetAxisRaw("Horizontal"), Input.GetAxisRaw("Vertical"));
-        float deltaTime = Mathf.Clamp(Time.deltaTime, 0f, 0.033333335f);
+        float deltaTime = Mathf.Clamp(Time.deltaTime, 0f, 1f / 30f);
         m_MomentumDirection += m_ThrustDirection * m_ThrustForce * deltaTime;
 
         TryVerticalMovement(m_MomentumDirection.y);
